@@ -27,9 +27,8 @@ namespace WPFExcelReport.Helpers
 
         public static string GetFullQualifedFileName(string fileName)
         {
-            // Only a path holding ".\" is rebased; the first two chars are dropped, which assumes
-            // the ".\" is at the start.
-            if (fileName.Contains(".\\"))
+            // Only a path starting with ".\" is rebased onto the application folder.
+            if (fileName.StartsWith(".\\"))
             {
                 return System.IO.Path.Combine(ApplicationPath, fileName.Remove(0, 2));
             }
@@ -71,8 +70,8 @@ namespace WPFExcelReport.Helpers
             else
             {
                 // An 8-char "yyyyMMdd" becomes "dd.MM.yy", e.g. "20240315" to "15.03.24"; any
-                // other length is returned unchanged. Length is checked on the trimmed text but
-                // cut from the untrimmed one.
+                // other length is returned unchanged. Surrounding spaces are ignored.
+                src = src.Trim();
                 Result = src.Substring(6, 2) + "." + src.Substring(4, 2) + "." +
                     src.Substring(2, 2);
             }
@@ -113,9 +112,9 @@ namespace WPFExcelReport.Helpers
         {
             // Here the key is padded to 23 chars with no suffix, and both sides are trimmed before
             // comparing, so trailing spaces in SDKEY do not matter.
-            key = "00" + Left((key + "                                           "), 23);
+            string KEY = "00" + Left((key + "                                           "), 23);
             var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                   where p["SDSA"].ToString()=="0477" && p["SDKEY"].ToString().Trim()==key.Trim()
+                                   where p["SDSA"].ToString()=="0477" && p["SDKEY"].ToString().Trim()==KEY.Trim()
                                     select p;
             foreach (DataRow dwTemp in childlistMinStart)
             {
@@ -203,9 +202,9 @@ namespace WPFExcelReport.Helpers
         }
         public static string GetMukeup(DataSet dsSource, string key)
         {
-            key = "00" + (key + "                                     ").Substring(0, 21) + "V";
+            string KEY = "00" + (key + "                                     ").Substring(0, 21) + "V";
             var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0114" && p["SDKEY"].ToString() == key
+                                    where p["SDSA"].ToString() == "0114" && p["SDKEY"].ToString() == KEY
                                     select p;
             foreach (DataRow dwTemp in childlistMinStart)
             {
@@ -215,9 +214,9 @@ namespace WPFExcelReport.Helpers
         }
         public static string GetQATerm(DataSet dsSource, string key)
         {
-            key = "00" + (key + "                                     ").Substring(0, 21) + "V";
+            string KEY = "00" + (key + "                                     ").Substring(0, 21) + "V";
             var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0189" && p["SDKEY"].ToString() == key
+                                    where p["SDSA"].ToString() == "0189" && p["SDKEY"].ToString() == KEY
                                     select p;
             foreach (DataRow dwTemp in childlistMinStart)
             {
@@ -310,9 +309,9 @@ namespace WPFExcelReport.Helpers
 
         public static string GetWeave(DataSet dsSource, string key)
         {
-            key = "00" + Left((key + "                                           "), 23);
+            string KEY = "00" + Left((key + "                                           "), 23);
             var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString()=="0734" && p["SDKEY"].ToString().Trim()==key.Trim()
+                                    where p["SDSA"].ToString()=="0734" && p["SDKEY"].ToString().Trim()==KEY.Trim()
                                     select p;
             foreach (DataRow dwTemp in childlistMinStart)
             {
@@ -380,9 +379,8 @@ namespace WPFExcelReport.Helpers
             {
                 TXTISIND = row["TXTISIND"].ToString();  // P001
                 TXTNUM = row["TXTKPOS"].ToString();     // 3710
-                // lastIndex is a ";"-joined list searched with Contains, so an index that is a
-                // suffix of an earlier one (e.g. "01" after "P01") counts as already seen.
-                if (lastIndex.Contains(TXTISIND + ";") == false)
+                // lastIndex is a ";"-joined list; whole entries are matched, so "01" is not "P01".
+                if ((";" + lastIndex).Contains(";" + TXTISIND + ";") == false)
                 {
                     lastIndex += TXTISIND + ";";
                     dwNew = tbNew.NewRow();
@@ -470,6 +468,7 @@ namespace WPFExcelReport.Helpers
             {
                 // str1 is the full Chinese date, str2 month and day only, str3 is "yyyy/MM/dd";
                 // other lengths copy src into all three.
+                src = src.Trim();
                 str1 = src.Substring(0, 4) + "年" + src.Substring(4, 2) + "月" + src.Substring(6, 2) + "日";
                 str3 = src.Substring(0, 4) + "/" + src.Substring(4, 2) + "/" + src.Substring(6, 2);
                 str2 = src.Substring(4, 2) + "月" + src.Substring(6, 2) + "日";
@@ -483,14 +482,14 @@ namespace WPFExcelReport.Helpers
             foreach (DataRow dwStueli in tbStueli.Rows)
             {
                 // Collects column "B" from every row whose "C" equals art, joined by ";" with no
-                // trailing separator.
+                // trailing separator; no such row gives an empty string.
                 ip = dwStueli["C"].ToString().Trim();
                 if (ip == art.Trim())
                 {
                     result += dwStueli["B"].ToString().Trim() + ";";
                 }
             }
-            result += "***";
+            if (result != "") result += "***";
             result = result.Replace(";***", "");
             return result;
         }

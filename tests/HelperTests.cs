@@ -48,6 +48,13 @@ namespace WPFExcelReport.Helpers.Tests
         }
 
         [Fact]
+        public void PathsNotStartingWithDotBackslashComeBackAsGiven()
+        {
+            Assert.Equal("..\\tpl\\r.xls", Helper.GetFullQualifedFileName("..\\tpl\\r.xls"));
+            Assert.Equal("C:\\r\\.\\a.xls", Helper.GetFullQualifedFileName("C:\\r\\.\\a.xls"));
+        }
+
+        [Fact]
         public void CheckDirectoryCreatesRootAndSubFolder()
         {
             string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
@@ -84,6 +91,15 @@ namespace WPFExcelReport.Helpers.Tests
             string s1 = "", s2 = "", s3 = "";
             Helper.GetSplitDate(ref s1, ref s2, ref s3, "2024315");
             Assert.Equal(new[] { "2024315", "2024315", "2024315" }, new[] { s1, s2, s3 });
+        }
+
+        [Fact]
+        public void DatesAreCutFromTheTrimmedText()
+        {
+            Assert.Equal("13.12.26", Helper.GeStrDate(" 20261213"));
+            string s1 = "", s2 = "", s3 = "";
+            Helper.GetSplitDate(ref s1, ref s2, ref s3, " 20261213");
+            Assert.Equal(new[] { "2026年12月13日", "12月13日", "2026/12/13" }, new[] { s1, s2, s3 });
         }
 
         [Fact]
@@ -153,6 +169,16 @@ namespace WPFExcelReport.Helpers.Tests
         }
 
         [Fact]
+        public void PaddedKeyLookupsReturnTheKeyGivenOnAMiss()
+        {
+            DataSet ds = Sddat();
+            Assert.Equal("NOPE", Helper.GetMukeup(ds, "NOPE"));
+            Assert.Equal("NOPE", Helper.GetQATerm(ds, "NOPE"));
+            Assert.Equal("PAY99", Helper.GetQPTerm(ds, "PAY99"));
+            Assert.Equal("W9", Helper.GetWeave(ds, "W9"));
+        }
+
+        [Fact]
         public void GetHRNameDecodesTheFirstSixChars()
         {
             DataSet ds = new DataSet();
@@ -193,6 +219,16 @@ namespace WPFExcelReport.Helpers.Tests
             Assert.Equal("Y1;Y3", Helper.GetComposition("ART", tb));
         }
 
+        [Fact]
+        public void GetCompositionOfAnArticleWithNoRowsIsEmpty()
+        {
+            DataTable tb = new DataTable();
+            tb.Columns.Add("B");
+            tb.Columns.Add("C");
+            tb.Rows.Add("Y2", "OTHER");
+            Assert.Equal("", Helper.GetComposition("ART", tb));
+        }
+
         static DataTable ConvertTxt(params string[] indexText)
         {
             DataTable txt = new DataTable();
@@ -223,6 +259,15 @@ namespace WPFExcelReport.Helpers.Tests
             Assert.Equal(2, result.Rows.Count);
             Assert.Equal("P01:a1,a2,", Joined(result.Rows[0]));
             Assert.Equal("P02:b1,,", Joined(result.Rows[1]));
+        }
+
+        [Fact]
+        public void ConvertTXTKeepsAnIndexThatEndsAnotherApart()
+        {
+            DataTable result = ConvertTxt("P01", "a1", "01", "b1", "P01", "a2", "01", "b2", "01", "b3");
+            Assert.Equal(2, result.Rows.Count);
+            Assert.Equal("P01:a1,a2,", Joined(result.Rows[0]));
+            Assert.Equal("01:b1,b2,b3", Joined(result.Rows[1]));
         }
 
         [Fact]
