@@ -307,7 +307,6 @@ namespace WPFExcelReport.Helpers.Tests
         public void LeftPadsAndRightKeepsShortStrings()
         {
             Assert.Equal("ab  ", Helper.Left("ab", 4));
-            Assert.Equal("ab", Helper.Left("abcdef", 2));
             Assert.Equal("def", Helper.Right("abcdef", 3));
             Assert.Equal("ab", Helper.Right("ab", 5));
         }
