@@ -70,13 +70,18 @@ namespace WPFExcelReport.Helpers.Tests
             }
         }
 
+        static string[] SplitDate(string src)
+        {
+            string s1 = "", s2 = "", s3 = "";
+            Helper.GetSplitDate(ref s1, ref s2, ref s3, src);
+            return new[] { s1, s2, s3 };
+        }
+
         [Fact]
         public void DatesOfEightCharsAreFormatted()
         {
             Assert.Equal("15.03.24", Helper.GeStrDate("20240315"));
-            string s1 = "", s2 = "", s3 = "";
-            Helper.GetSplitDate(ref s1, ref s2, ref s3, "20261213");
-            Assert.Equal(new[] { "2026年12月13日", "12月13日", "2026/12/13" }, new[] { s1, s2, s3 });
+            Assert.Equal(new[] { "2026年12月13日", "12月13日", "2026/12/13" }, SplitDate("20261213"));
 
             string date = "", year = "", month = "", day = "";
             Helper.GetDate(ref date, ref year, ref month, ref day);
@@ -88,18 +93,14 @@ namespace WPFExcelReport.Helpers.Tests
         public void DatesOfOtherLengthsComeBackAsGiven()
         {
             Assert.Equal("2024-3-15", Helper.GeStrDate("2024-3-15"));
-            string s1 = "", s2 = "", s3 = "";
-            Helper.GetSplitDate(ref s1, ref s2, ref s3, "2024315");
-            Assert.Equal(new[] { "2024315", "2024315", "2024315" }, new[] { s1, s2, s3 });
+            Assert.Equal(new[] { "2024315", "2024315", "2024315" }, SplitDate("2024315"));
         }
 
         [Fact]
         public void DatesAreCutFromTheTrimmedText()
         {
             Assert.Equal("13.12.26", Helper.GeStrDate(" 20261213"));
-            string s1 = "", s2 = "", s3 = "";
-            Helper.GetSplitDate(ref s1, ref s2, ref s3, " 20261213");
-            Assert.Equal(new[] { "2026年12月13日", "12月13日", "2026/12/13" }, new[] { s1, s2, s3 });
+            Assert.Equal(new[] { "2026年12月13日", "12月13日", "2026/12/13" }, SplitDate(" 20261213"));
         }
 
         [Fact]
