@@ -577,11 +577,12 @@ namespace WPFExcelReport.Helpers
             encoder.Frames.Add(BitmapFrame.Create(renderTargetBitmap));
             MemoryStream ms = new MemoryStream();
             encoder.Save(ms);
+            ms.Position = 0;
 
             BitmapImage resultBitmapImage = new BitmapImage();
             resultBitmapImage.BeginInit();
-            // The stream stays at the end after Save; BitmapImage reads the stream given as
-            // StreamSource, and the stream is not disposed here.
+            // The stream is rewound after Save so BitmapImage reads the PNG from its start; it
+            // is not disposed here.
             resultBitmapImage.StreamSource = ms;
 
             // Decode size is applied only when a width is given; a width of 0 keeps the rendered
