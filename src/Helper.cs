@@ -113,10 +113,10 @@ namespace WPFExcelReport.Helpers
             // Here the key is padded to 23 chars with no suffix, and both sides are trimmed before
             // comparing, so trailing spaces in SDKEY do not matter.
             string KEY = "00" + Left((key + "                                           "), 23);
-            var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                   where p["SDSA"].ToString()=="0477" && p["SDKEY"].ToString().Trim()==KEY.Trim()
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString()=="0477" && p["SDKEY"].ToString().Trim()==KEY.Trim()
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 // Takes chars 1-50; SDDATEN must be at least 51 chars long or Substring throws.
                 key = dwTemp["SDDATEN"].ToString().Substring(1, 50).Trim();
@@ -131,10 +131,10 @@ namespace WPFExcelReport.Helpers
             // gives "00AB" followed by 19 spaces and "V". The comparison is exact, so the padding
             // width must match the stored SDKEY.
             KEY = "00" + (key + "                                     ").Substring(0, 21)  + "V";
-            var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0312" && p["SDKEY"].ToString() == KEY
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() == "0312" && p["SDKEY"].ToString() == KEY
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 // Description is chars 1-20 of SDDATEN; a value shorter than 21 chars throws. If
                 // several rows match, the last one wins.
@@ -148,10 +148,10 @@ namespace WPFExcelReport.Helpers
             string KEY = "";
             string Result = key;
             KEY = "00" + (key + "                                     ").Substring(0, 21) + "V";
-            var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0196" && p["SDKEY"].ToString() == KEY
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() == "0196" && p["SDKEY"].ToString() == KEY
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 Result = dwTemp["SDDATEN"].ToString().Substring(1, 20).Trim();
             }
@@ -162,10 +162,10 @@ namespace WPFExcelReport.Helpers
             string KEY = "";
             string Result = key;
             KEY = "00" + (key + "                                     ").Substring(0, 21) + "V";
-            var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0178" && p["SDKEY"].ToString() == KEY
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() == "0178" && p["SDKEY"].ToString() == KEY
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 Result = dwTemp["SDDATEN"].ToString().Substring(1, 20).Trim();
             }
@@ -177,10 +177,10 @@ namespace WPFExcelReport.Helpers
             string KEY = "";
             string Result = key;
             KEY = "00" + (key + "                                     ").Substring(0, 21) + "V";
-            var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0255" && p["SDKEY"].ToString() == KEY
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() == "0255" && p["SDKEY"].ToString() == KEY
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 Result = dwTemp["SDDATEN"].ToString().Substring(1, 20).Trim();
             }
@@ -191,10 +191,10 @@ namespace WPFExcelReport.Helpers
             string KEY = "";
             string Result = key;
             KEY = "00" + (key + "                                     ").Substring(0, 21) + "V";
-            var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0649" && p["SDKEY"].ToString() == KEY
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() == "0649" && p["SDKEY"].ToString() == KEY
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 Result = dwTemp["SDDATEN"].ToString().Substring(1, 20).Trim();
             }
@@ -203,10 +203,10 @@ namespace WPFExcelReport.Helpers
         public static string GetMukeup(DataSet dsSource, string key)
         {
             string KEY = "00" + (key + "                                     ").Substring(0, 21) + "V";
-            var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0114" && p["SDKEY"].ToString() == KEY
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() == "0114" && p["SDKEY"].ToString() == KEY
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 key = dwTemp["SDDATEN"].ToString().Substring(1, 20).Trim();
             }
@@ -215,10 +215,10 @@ namespace WPFExcelReport.Helpers
         public static string GetQATerm(DataSet dsSource, string key)
         {
             string KEY = "00" + (key + "                                     ").Substring(0, 21) + "V";
-            var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0189" && p["SDKEY"].ToString() == KEY
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() == "0189" && p["SDKEY"].ToString() == KEY
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 key = dwTemp["SDDATEN"].ToString().Substring(1, 20).Trim();
             }
@@ -230,10 +230,10 @@ namespace WPFExcelReport.Helpers
             string Result = "";
             string KEY = "";
             KEY = "00" + (key + "                                     ").Substring(0, 21) + "V";
-            var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0243" && p["SDKEY"].ToString() == KEY
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() == "0243" && p["SDKEY"].ToString() == KEY
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 Result = dwTemp["SDDATEN"].ToString().Substring(1, 20).Trim();
             }
@@ -242,10 +242,10 @@ namespace WPFExcelReport.Helpers
             if (Result.Trim() == "")
             {
                 KEY = "00" + (key + "                                     ").Substring(0, 21) + "E";
-                childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0243" && p["SDKEY"].ToString() == KEY
-                                    select p;
-                foreach (DataRow dwTemp in childlistMinStart)
+                matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() == "0243" && p["SDKEY"].ToString() == KEY
+                          select p;
+                foreach (DataRow dwTemp in matches)
                 {
                     Result = dwTemp["SDDATEN"].ToString().Substring(1, 20).Trim();
                 }
@@ -259,20 +259,20 @@ namespace WPFExcelReport.Helpers
             string Result = "";
             string KEY = "";
             KEY = "00" + (key + "                                     ").Substring(0, 21) + "V";
-            var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0255" && p["SDKEY"].ToString() == KEY
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() == "0255" && p["SDKEY"].ToString() == KEY
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 Result = dwTemp["SDDATEN"].ToString().Substring(1, 20).Trim();
             }
             if (Result.Trim() == "")
             {
                 KEY = "00" + (key + "                                     ").Substring(0, 21) + "E";
-                childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() =="0255" && p["SDKEY"].ToString() == KEY
-                                    select p;
-                foreach (DataRow dwTemp in childlistMinStart)
+                matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() =="0255" && p["SDKEY"].ToString() == KEY
+                          select p;
+                foreach (DataRow dwTemp in matches)
                 {
                     Result = dwTemp["SDDATEN"].ToString().Substring(1, 20).Trim();
                 }
@@ -285,20 +285,20 @@ namespace WPFExcelReport.Helpers
             string Result = "";
             string KEY = "";
             KEY = "00" + (key + "                                     ").Substring(0, 21) + "V";
-            var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0241" && p["SDKEY"].ToString() == KEY
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() == "0241" && p["SDKEY"].ToString() == KEY
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 Result = dwTemp["SDDATEN"].ToString().Substring(1, 20).Trim();
             }
             if (Result.Trim() == "")
             {
                 KEY = "00" + (key + "                                     ").Substring(0, 21) + "E";
-                childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString() == "0241" && p["SDKEY"].ToString() == KEY
-                                    select p;
-                foreach (DataRow dwTemp in childlistMinStart)
+                matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString() == "0241" && p["SDKEY"].ToString() == KEY
+                          select p;
+                foreach (DataRow dwTemp in matches)
                 {
                     Result = dwTemp["SDDATEN"].ToString().Substring(1, 20).Trim();
                 }
@@ -310,10 +310,10 @@ namespace WPFExcelReport.Helpers
         public static string GetWeave(DataSet dsSource, string key)
         {
             string KEY = "00" + Left((key + "                                           "), 23);
-            var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                    where p["SDSA"].ToString()=="0734" && p["SDKEY"].ToString().Trim()==KEY.Trim()
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                          where p["SDSA"].ToString()=="0734" && p["SDKEY"].ToString().Trim()==KEY.Trim()
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 // Weave text sits at chars 51-60 of SDDATEN, so the value must be at least 61
                 // chars long.
@@ -324,10 +324,10 @@ namespace WPFExcelReport.Helpers
 
         public static string GetHRName(DataSet dsSource, string key)
         {
-            var childlistMinStart = from p in dsSource.Tables["HRSTAMM"].AsEnumerable().Cast<DataRow>()
-                                    where p["HRBENID"].ToString().Trim() == key.Trim()
-                                    select p;
-            foreach (DataRow dwTemp in childlistMinStart)
+            var matches = from p in dsSource.Tables["HRSTAMM"].AsEnumerable()
+                          where p["HRBENID"].ToString().Trim() == key.Trim()
+                          select p;
+            foreach (DataRow dwTemp in matches)
             {
                 // Name field must be at least 6 chars or Substring throws; only the first 6 chars
                 // are kept.
@@ -347,10 +347,10 @@ namespace WPFExcelReport.Helpers
                 string str2 = dwVA07["VAAGESBEZ" + i].ToString();
                 if (str1.Trim() == "000" || str2.Trim() == "") break;
                 string key = "00" + Left(str2 + "                                               ", 21) + "V";
-                var childlistMinStart = from p in dsSource.Tables["SDDAT"].AsEnumerable().Cast<DataRow>()
-                                        where p["SDSA"].ToString()=="0013" && p["SDKEY"].ToString()==key
-                                        select p;
-                foreach (DataRow dwTemp in childlistMinStart)
+                var matches = from p in dsSource.Tables["SDDAT"].AsEnumerable()
+                              where p["SDSA"].ToString()=="0013" && p["SDKEY"].ToString()==key
+                              select p;
+                foreach (DataRow dwTemp in matches)
                 {
                     str2 = dwTemp["SDDATEN"].ToString().Substring(1, 40).Trim();
                 }
@@ -389,10 +389,10 @@ namespace WPFExcelReport.Helpers
                 }
                 else
                 {
-                    var childlistMinStart = from p in tbNew.AsEnumerable().Cast<DataRow>()
-                                            where p["TXTIPIND"].ToString() == TXTISIND
-                                            select p;
-                    foreach (DataRow dw in childlistMinStart)
+                    var matches = from p in tbNew.AsEnumerable()
+                                  where p["TXTIPIND"].ToString() == TXTISIND
+                                  select p;
+                    foreach (DataRow dw in matches)
                     {
                         dwNew = dw;
                     }
