@@ -47,7 +47,6 @@ namespace WPFExcelReport.Helpers
             {
                 return root; 
             }
-            result = root;
             if (!result.EndsWith("\\"))
             {
                 result += "\\";
